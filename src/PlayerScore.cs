@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no behavior; the class name is kept as it stands.
+/// </summary>
+public class PlayerScore : MonoBehaviour {
+    // Use this for initialization
+    void Start () {
+
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}
