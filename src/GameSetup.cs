@@ -534,9 +534,9 @@ public class GameSetup : MonoBehaviour
 			// Decrement before removal keeps number_of_players_alive equal to Players.Count for
 			// Update.
 			number_of_players_alive--;
-			GameObject temp = Players[current_last];
+			GameObject eliminated = Players[current_last];
 			Players.Remove(Players[current_last]);
-			Destroy(temp);
+			Destroy(eliminated);
 
 
 
