@@ -61,7 +61,7 @@ public class ButtonLogic : MonoBehaviour
 
 			case "VoronoiSimpleButton":
 
-				Application.LoadLevel ("Voronoi_plain");
+				Application.LoadLevel ("Voronoi_simple");
 
 				break;
 
@@ -234,8 +234,7 @@ public class ButtonLogic : MonoBehaviour
 				}
 
 				if (Camera.main.GetComponent<DrawLines> () != null) {
-					// The lines stay disabled on exit as well as on entry.
-					Camera.main.GetComponent<DrawLines> ().enabled = false;
+					Camera.main.GetComponent<DrawLines> ().enabled = true;
 				}
 
 				if (OpeningScreen != null) {

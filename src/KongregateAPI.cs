@@ -116,13 +116,11 @@ public class KongregateAPI : MonoBehaviour
 		StartCoroutine("GetUserInfo");
 		Portal = Application.isWebPlayer ? "itch.io" : "Desktop";
 		// Guest data is loaded now; if the portal later connects, OnKongregateAPILoaded loads
-		// again under the real username, but only while loaded is still false.
+		// again under the real username.
 		if (!loaded)
 		{
 			LoadSavedData();
 		}
-		// A second InvokeRepeating on portal connect doubles the update posts, because neither
-		// call cancels the other.
 		InvokeRepeating("PostUpdate", 3f, 3f);
 	}
 
@@ -201,10 +199,9 @@ public class KongregateAPI : MonoBehaviour
 			GameAuthToken = parts[2];
 			Portal = "Kongregate";
 			StartCoroutine("GetUserInfo");
-			if (!loaded)
-			{
-				LoadSavedData();
-			}
+			LoadSavedData();
+			// One repeating PostUpdate at a time: the one Start began is replaced.
+			CancelInvoke();
 			InvokeRepeating("PostUpdate", 3f, 3f);
 		}
 	}
@@ -357,6 +354,8 @@ public class KongregateAPI : MonoBehaviour
 
 		// After submitting, the player is switched to the "Voronoi" version.
 		Version = "Voronoi";
+		// The other server's Submit may have restarted it already.
+		CancelInvoke();
 		InvokeRepeating("PostUpdate", 3f, 3f);
 	}
 

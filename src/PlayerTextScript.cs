@@ -82,10 +82,6 @@ public class PlayerTextScript : MonoBehaviour {
             }
 
             yield return null;
-
-            // Time is also added after the yield, so it advances at double speed and each swing
-            // lasts about a sixth of a second.
-            time += Time.deltaTime;
         }
 
         eliminationText.color = Color.white;

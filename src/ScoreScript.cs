@@ -12,6 +12,7 @@ public class ScoreScript : MonoBehaviour {
 
     private Text TextComponent;
 	private Color countDownColor;
+	private bool running;
 	
     void Start() {
         TextComponent = GetComponent<Text>();
@@ -46,11 +47,12 @@ public class ScoreScript : MonoBehaviour {
             if (current_time > flashing_time)
             {
                 StopCoroutine("ColorFade");
+                running = false;
                 TextComponent.color = Color.white;
             }
-            else {
-                // Called every frame under the threshold, so ColorFade is started again each frame
-                // and the copies stack.
+            else if (!running) {
+                // The running flag keeps a second ColorFade from starting while one is fading.
+                running = true;
                 StartCoroutine("ColorFade");
             }
             
@@ -68,13 +70,12 @@ public class ScoreScript : MonoBehaviour {
 
 		while (true) {
 			while (TextComponent.color.b < 0.95f) {
-				// Lerp from constants always gives the same color, whose blue value is 0.1, so
-				// this loop never ends and the color stays fixed.
-				TextComponent.color = Color.Lerp(Color.red, Color.white, 0.1f);
+				// Each step moves the current colour a tenth of the way toward white, then toward red.
+				TextComponent.color = Color.Lerp(TextComponent.color, Color.white, 0.1f);
 				yield return new WaitForSeconds(0.1f);
 			}
 			while (TextComponent.color.b > 0.05f) {
-				TextComponent.color = Color.Lerp(Color.white, Color.red, 0.1f);
+				TextComponent.color = Color.Lerp(TextComponent.color, Color.red, 0.1f);
 				yield return new WaitForSeconds(0.1f);
 			}
 		}

@@ -108,20 +108,20 @@ public class Sparks : MonoBehaviour
 			}
 			shakeRunning = false;
 			yield return new WaitForFixedUpdate();
-			// yield return null only pauses for one frame; it does not end the coroutine.
+			// A shake begun meanwhile takes over the camera: this one ends here.
 			if (shakeRunning) {
-				yield return null;
+				yield break;
 			}
 			while (Vector3.Distance(Camera.main.transform.position, camPos) > 0.02f)
 			{
 				if (shakeRunning) {
-					yield return null;
+					yield break;
 				}
 				Camera.main.transform.position = Vector3.Lerp(Camera.main.transform.position, camPos, 0.15f);
 				yield return new WaitForFixedUpdate();
 			}
 			if (shakeRunning) {
-				yield return null;
+				yield break;
 			}
 			Camera.main.transform.position = camPos;
 			yield return null;
