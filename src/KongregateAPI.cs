@@ -375,6 +375,22 @@ public class KongregateAPI : MonoBehaviour
 		} while (link.text == "error" && attempts < 5);
 	}
 
+	private IEnumerator QuitCoroutine(string server)
+	{
+		WWWForm form = CreateForm("Quit");
+
+		int attempts = 0;
+		WWW link;
+		do
+		{
+			link = new WWW(server, form);
+			attempts++;
+			yield return link;
+			Debug.Log(link.text);
+			Debug.Log(link.error);
+		} while (link.text == "error" && attempts < 5);
+	}
+
 	private IEnumerator GetUserInfo()
 	{
 		int attempts = 0;
