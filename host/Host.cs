@@ -65,6 +65,8 @@ public static class Host
 				Input.Held.UnionWith(keys);
 				Engine.Run(Seconds(words[2]));
 				Input.Held.ExceptWith(keys);
+				// Letting go takes a frame, so the same keys held again are seen going down.
+				Engine.Step();
 				break;
 			case "tilt":
 				Input.acceleration = new Vector3(Seconds(words[1]), Seconds(words[2]), 0);
