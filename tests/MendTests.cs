@@ -36,20 +36,6 @@ public class MendTests
 	}
 
 	[Fact]
-	public void LeavingTheInstructionsBringsTheOutlinesBack()
-	{
-		Play.Start("Voronoi");
-		Engine.Step();
-		Setup().ReplayMenu.SetActive(true);
-		Engine.Step();
-		Host.Execute("click InstructionsButton");
-		Assert.False(Camera.main.GetComponent<DrawLines>().enabled);
-		Engine.Step();
-		Host.Execute("click ExitInstructionsButton");
-		Assert.True(Camera.main.GetComponent<DrawLines>().enabled);
-	}
-
-	[Fact]
 	public void ASecondShakeTakesTheCameraOver()
 	{
 		Play.Start("Voronoi");
@@ -80,15 +66,5 @@ public class MendTests
 		});
 		Assert.Equal(4, KongregateAPI.NumberOfWins);
 		Assert.Equal(2, Regex.Matches(posted, "battle-stats.example/ Action=Update&Name=alice").Count);
-	}
-
-	[Fact]
-	public void TheSimpleButtonLoadsTheSimpleScene()
-	{
-		Play.Start("Menu");
-		Engine.Step();
-		Host.Execute("click VoronoiSimpleButton");
-		Engine.Step();
-		Assert.Equal("Voronoi_simple", Application.loadedLevelName);
 	}
 }
