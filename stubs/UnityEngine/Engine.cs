@@ -106,9 +106,9 @@ namespace UnityEngine
 
 			Broadcast("Update");
 			foreach (Invocation i in invokes.ToArray()) {
-				if (!i.done && (i.owner.destroyed || Time.time >= i.next)) {
+				i.done = i.done || i.owner.destroyed;
+				if (!i.done && Time.time >= i.next) {
 					i.next += i.rate;
-					i.done = i.owner.destroyed || i.rate <= 0;
 					Call(i.owner, i.name, null);
 				}
 			}
@@ -222,8 +222,8 @@ namespace UnityEngine
 				if (result is IEnumerator) {
 					StartCoroutine(b, (IEnumerator)result, name);
 				}
-			} catch (TargetInvocationException e) {
-				Debug.LogError(b.GetType().Name + "." + name + ": " + e.InnerException);
+			} catch (Exception e) {
+				Debug.LogError(b.GetType().Name + "." + name + ": " + (e.InnerException ?? e));
 			}
 			return true;
 		}
