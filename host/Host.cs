@@ -37,7 +37,7 @@ public static class Host
 			foreach (Type type in typeof(GameSetup).Assembly.GetTypes()) {
 				System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)) {
-					if (!field.IsLiteral && !field.IsInitOnly && !field.FieldType.ContainsGenericParameters) {
+					if (!field.IsLiteral && !field.IsInitOnly) {
 						firstValues[field] = field.GetValue(null);
 					}
 				}
