@@ -18,6 +18,8 @@ public static class Host
 		Fresh(Environment.TickCount);
 		PlayerPrefs.Load(PrefsFile);
 		Engine.LoadLevel(args.Length > 0 ? args[0] : "Menu");
+		// The screen is drawn before anyone can click it.
+		Engine.Step();
 		string line;
 		while (!Engine.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit") {
 			Console.Write(Execute(line));
@@ -77,6 +79,7 @@ public static class Host
 					return "no button " + words[1] + " on the screen\n";
 				}
 				button.GetComponent<Button>().onClick.Invoke();
+				Engine.Step();
 				break;
 			case "toggle":
 				string[] path = words[1].Split('/');
@@ -86,6 +89,7 @@ public static class Host
 					return "no toggle " + words[1] + " on the screen\n";
 				}
 				toggle.isOn = !toggle.isOn;
+				Engine.Step();
 				break;
 			case "send":
 				GameObject target = GameObject.Find(words[1]);
@@ -93,6 +97,7 @@ public static class Host
 					return "no object " + words[1] + "\n";
 				}
 				target.SendMessage(words[2], words.Length > 3 ? string.Join(" ", words.Skip(3)) : null);
+				Engine.Step();
 				break;
 			case "show":
 				return Show();

@@ -51,7 +51,7 @@ public class MenuTests
 	{
 		foreach (string[] pair in new[] { new[] { "VoronoiButton", "Voronoi" }, new[] { "VoronoiSimpleButton", "Voronoi_simple" } }) {
 			Menu();
-			Click(pair[0]);
+			Assert.Equal("", Host.Execute("click " + pair[0]));
 			Assert.Equal(pair[1], Application.loadedLevelName);
 		}
 		Menu();
