@@ -107,6 +107,10 @@ public class ButtonLogic : MonoBehaviour
 					Camera.main.GetComponent<DrawLines> ().enabled = false;
 				}
 
+				if (ReplayScreen != null) {
+					ReplayScreen.SetActive (false);
+				}
+
 				QuestionnaireScreen.SetActive (true);
 
 				break;

@@ -560,6 +560,7 @@ public class GameSetup : MonoBehaviour
 		// A win needs both one survivor and that survivor to be the human.
 		if (number_of_players_alive == 1 && Players[0].GetComponent<Properties>().name == "Player 0")
 		{
+			Players[0].GetComponent<Properties>().CancelInvoke();
 			GameObject.Find("SurfacePercentageText").GetComponent<Text>().text = "SurfacePercentage: 100";
 			WinLoseText.text = "You Won";
 			KongregateAPI.NumberOfWins++;

@@ -142,11 +142,12 @@ public class MenuTests
 		Click("QuestionnaireButton");
 		Assert.False(Music().isPlaying);
 		Questionnaire(Enumerable.Range(1, 16).ToArray());
+		Engine.Run(2);
 		string posted = Play.Output(() => Click("SubmitButton"));
 		Assert.Equal(2, posted.Split('\n').Count(l => l.Contains("Action=Submit&")));
 		Assert.Equal(1, PlayerPrefs.GetInt("Guest QuestionnaireFlag"));
 		Assert.Equal(KongregateAPI.QuestionnaireTime, PlayerPrefs.GetFloat("Guest QuestionnaireTime"));
-		Assert.True(KongregateAPI.QuestionnaireTime > 0);
+		Assert.InRange(KongregateAPI.QuestionnaireTime, 1.8f, 2.6f);
 		Assert.Equal("Menu", Application.loadedLevelName);
 		Assert.Null(GameObject.Find("InstructionsButton"));
 		Click("InstructionsAlternativeButton");

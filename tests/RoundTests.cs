@@ -56,6 +56,8 @@ public class RoundTests
 		Assert.Equal(1, PlayerPrefs.GetInt("Guest" + (won ? " Wins" : " Losses")));
 		Assert.Equal(won ? "Win" : "Lost", PlayerPrefs.GetString("Guest LastRound"));
 		Assert.NotNull(GameObject.Find("ReplayMenu"));
+		Engine.Run(1);
+		Assert.Equal("SurfacePercentage: " + (won ? 100 : 0), GameObject.Find("SurfacePercentageText").GetComponent<Text>().text);
 	}
 
 	[Fact]
