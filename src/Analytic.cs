@@ -16,8 +16,9 @@ public class Analytic : MonoBehaviour {
 	/// </summary>
 	public static string GetPublicIP() {
 		string direction = "http://icanhazip.com";
-		WebClient client = new WebClient ();
-		return client.DownloadString(direction);
+		using (WebClient client = new WebClient ()) {
+			return client.DownloadString(direction);
+		}
 	}
 
 	void Start () {

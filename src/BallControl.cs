@@ -23,7 +23,7 @@ public class BallControl : MonoBehaviour {
 		// diagonal and straight up.
 		int second = Random.Range (first,101);
 		GetComponent<Rigidbody>().AddForce (new Vector2(first,second));
-		GetComponent<Rigidbody>().velocity = GetComponent<Rigidbody>().velocity.normalized*SCALE_SPEED_FACTOR;
+		GetComponent<Rigidbody>().velocity = new Vector2(first,second).normalized*MAX_SPEED;
 	}
 	
 

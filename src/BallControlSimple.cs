@@ -18,7 +18,7 @@ public class BallControlSimple : MonoBehaviour {
 		int first = Random.Range (0,101);
 		int second = Random.Range (first,101);
 		GetComponent<Rigidbody>().AddForce (new Vector2(first,second));
-		GetComponent<Rigidbody>().velocity = GetComponent<Rigidbody>().velocity.normalized*8.0f;
+		GetComponent<Rigidbody>().velocity = new Vector2(first,second).normalized*8.0f;
 	}
 	
 	void FixedUpdate () {

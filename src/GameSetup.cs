@@ -101,6 +101,10 @@ public class GameSetup : MonoBehaviour
 		{
 			number_of_players = 10;
 		}
+		else
+		{
+			number_of_players = 8;
+		}
 
 		// Must follow the player count override, since Update and Eliminator only read the first
 		// number_of_players_alive entries of Players.

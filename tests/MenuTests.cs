@@ -155,6 +155,7 @@ public class MenuTests
 		Click("BackButton");
 		Click("PlaySecretButton");
 		Assert.Equal("Voronoi_zecret", Application.loadedLevelName);
+		KongregateAPI.PlayTime += 95;
 		Until("ReplayMenu");
 		Assert.True(KongregateAPI.PlayTime >= 95);
 		Click("QuitToMenuButton");

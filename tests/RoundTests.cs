@@ -101,12 +101,16 @@ public class RoundTests
 	{
 		GameSetup setup = Round("Voronoi");
 		Probe player = Ball(setup, 0).AddComponent<Probe>();
-		float y = Ball(setup, 0).transform.position.y;
-		Host.Execute("key UpArrow 0.3");
-		Assert.True(Ball(setup, 0).transform.position.y > y + 0.5f);
 		Probe bot = Ball(setup, 1).AddComponent<Probe>();
+		// Launched at the cap; the bots at 8.
+		Engine.Run(0.1f);
+		Assert.Equal(9, player.min, 3);
+		Assert.Equal(8, bot.min, 3);
+		float x = Ball(setup, 0).transform.position.x;
+		Host.Execute("key LeftArrow 1");
+		Assert.True(Ball(setup, 0).transform.position.x < x - 0.5f);
 		Host.Execute("key UpArrow 2");
-		Assert.Equal(9, player.max);
+		Assert.Equal(9, player.max, 3);
 		Assert.InRange(bot.min, 5, 9);
 		Assert.InRange(bot.max, 5, 9);
 	}
