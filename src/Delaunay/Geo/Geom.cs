@@ -104,8 +104,8 @@ namespace Delaunay.Geo
 			// An empty list sums to 0, giving area 0 and winding NONE.
 			for( index = 0; index < n; ++index ) {
 				nextIndex = (index+1) % n;
-				point = (Vector2)_vertices[index];
-				next = (Vector2)_vertices[nextIndex];
+				point = _vertices[index];
+				next = _vertices[nextIndex];
 				signedDoubleArea += point.x * next.y - next.x * point.y;
 			}
 
