@@ -15,9 +15,9 @@ public class Analytic : MonoBehaviour {
 	/// The download is synchronous, so Start waits on the network before sending the event.
 	/// </summary>
 	public static string GetPublicIP() {
-		string direction = "http://icanhazip.com";
+		string url = "http://icanhazip.com";
 		using (WebClient client = new WebClient ()) {
-			return client.DownloadString(direction);
+			return client.DownloadString(url);
 		}
 	}
 

@@ -297,9 +297,9 @@ public class GameSetup : MonoBehaviour
 		// Create the point sets for the voronoi diagram with the current player ball's position
 		for (int i = 0; i < number_of_players_alive; i++)
 		{
-			Properties temp = Players[i].GetComponent<Properties>();
-			points.Add(temp.Ball.transform.position);
-			colors.Add(temp.Color);
+			Properties properties = Players[i].GetComponent<Properties>();
+			points.Add(properties.Ball.transform.position);
+			colors.Add(properties.Color);
 			// The index maps each site back to its slot in Players, which UpdateMeshes uses after
 			// the diagram is built.
 			indices.Add(i);
@@ -420,7 +420,7 @@ public class GameSetup : MonoBehaviour
 	/// </summary>
 	public float CalculateScore(Mesh mesh)
 	{
-		float temp = 0;
+		float doubleArea = 0;
 		if (mesh.vertexCount > 0)
 		{
 			Vector3[] verts = mesh.vertices;
@@ -429,12 +429,12 @@ public class GameSetup : MonoBehaviour
 			for (int i =0; i < mesh.vertexCount-1; i++)
 			{
 				// The vertex before the centre wraps back to vertex 0 so the fan closes.
-				temp += Vector3.Cross(middle - verts[i], middle - mesh.vertices[((i+1 == length-1)? 0 : i+1)]).magnitude;
+				doubleArea += Vector3.Cross(middle - verts[i], middle - mesh.vertices[((i+1 == length-1)? 0 : i+1)]).magnitude;
 			}
 		}
 		// A region covering the whole bounds scores 100, matching the 100 shown as surface
 		// percentage on a win.
-		return temp/(bounds.width*bounds.height) * 50;
+		return doubleArea/(bounds.width*bounds.height) * 50;
 	}
 
 
@@ -461,11 +461,11 @@ public class GameSetup : MonoBehaviour
 
 				for (int i =0; i < number_of_players_alive; i++)
 				{
-					float temp = CalculateScore (Players[i].GetComponent<Properties>().Mesh);
+					float score = CalculateScore (Players[i].GetComponent<Properties>().Mesh);
 				
-					if (min > temp )
+					if (min > score )
 					{
-						min = temp;
+						min = score;
 						current_last = i;
 					}
 				}
@@ -611,21 +611,21 @@ public class GameSetup : MonoBehaviour
 
 
 	// Updates the mesh data
-	void UpdateMeshes (List<GameObject> Players, Voronoi voroni)
+	void UpdateMeshes (List<GameObject> Players, Voronoi voronoi)
 	{
 		// Sites are looked up by their stored Index, which matches Players positions because both
 		// are rebuilt each frame from the live list.
 		foreach (Site s in voronoi.SiteList.Sites)
 		{
-			GameObject m = Players[s.Index].GetComponent<Properties>().MeshObject;
-			m.GetComponent<MeshRenderer>().material.color = s.Color;
+			GameObject meshObject = Players[s.Index].GetComponent<Properties>().MeshObject;
+			meshObject.GetComponent<MeshRenderer>().material.color = s.Color;
 
-			List<Vector2> v = voronoi.Region(s.Coord);
-			Mesh m_Mesh = m.GetComponent<MeshFilter>().mesh;
+			List<Vector2> region = voronoi.Region(s.Coord);
+			Mesh mesh = meshObject.GetComponent<MeshFilter>().mesh;
 			
-			UpdateVertices (Players, s, v, m_Mesh);
-			UpdateTriangles (Players, s, v, m_Mesh);;
-			UpdateUVs (Players, s, v, m_Mesh);
+			UpdateVertices (Players, s, region, mesh);
+			UpdateTriangles (Players, s, region, mesh);;
+			UpdateUVs (Players, s, region, mesh);
 		}
 
 	}
