@@ -624,7 +624,7 @@ public class GameSetup : MonoBehaviour
 			Mesh mesh = meshObject.GetComponent<MeshFilter>().mesh;
 			
 			UpdateVertices (Players, s, region, mesh);
-			UpdateTriangles (Players, s, region, mesh);;
+			UpdateTriangles (Players, s, region, mesh);
 			UpdateUVs (Players, s, region, mesh);
 		}
 
