@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Empty component with no behavior; the class name is kept as it stands.
+/// Empty component with no behavior.
 /// </summary>
 public class PlayerScore : MonoBehaviour {
     // Use this for initialization
