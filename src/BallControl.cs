@@ -56,7 +56,7 @@ public class BallControl : MonoBehaviour {
 
 
 	void UpdateAcceleration (float scale_speed_factor) {
-		GetComponent<Rigidbody> ().AddForce ((Vector3)acc);
+		GetComponent<Rigidbody> ().AddForce (acc);
 	}
 	
 	void CurbVelocity(float max_speed) {

@@ -114,11 +114,11 @@ public class GameSetup : MonoBehaviour
 
 		// These are the dimensions, so basically they determine the size of the game
 		Vector2[] hull = new Vector2[5];
-		hull[0] = (Vector2) Camera.main.ScreenToWorldPoint(new Vector3(35f,35f,0));
-		hull[1] = (Vector2) Camera.main.ScreenToWorldPoint(new Vector3(Screen.width - 35f,35f,0));
-		hull[2] = (Vector2) Camera.main.ScreenToWorldPoint(new Vector3(Screen.width - 35f,Screen.height - 35f,0));
-		hull[3] = (Vector2) Camera.main.ScreenToWorldPoint(new Vector3(35f,Screen.height - 35f,0));
-		hull[4] = (Vector2) Camera.main.ScreenToWorldPoint(new Vector3(35f,35f,0));
+		hull[0] = Camera.main.ScreenToWorldPoint(new Vector3(35f,35f,0));
+		hull[1] = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width - 35f,35f,0));
+		hull[2] = Camera.main.ScreenToWorldPoint(new Vector3(Screen.width - 35f,Screen.height - 35f,0));
+		hull[3] = Camera.main.ScreenToWorldPoint(new Vector3(35f,Screen.height - 35f,0));
+		hull[4] = Camera.main.ScreenToWorldPoint(new Vector3(35f,35f,0));
 
 		// Width and height come from adjacent corners, so this assumes the camera maps the screen
 		// to an axis-aligned rectangle.
@@ -636,7 +636,7 @@ public class GameSetup : MonoBehaviour
 		Vector3[] vertices = new Vector3[region.Count +1];
 		for (int i =0; i < region.Count; i++)
 		{
-			vertices[i] = (Vector3) region[i];
+			vertices[i] = region[i];
 		}
 
 		vertices[region.Count] = new Vector3(site.Coord.x, site.Coord.y, 0);

@@ -46,8 +46,8 @@ public class Sparks : MonoBehaviour
 						}
 						// c flips the particle direction at random in bizarre mode; normally
 						// particles travel against the ball's velocity.
-						g.GetComponent<ParticleEmitter>().worldVelocity = (Vector3)((-c) * v / 2.0f);
-						g.GetComponent<ParticleAnimator>().force = (Vector3)((-c) * v * 2.0f);
+						g.GetComponent<ParticleEmitter>().worldVelocity = (-c) * v / 2.0f;
+						g.GetComponent<ParticleAnimator>().force = (-c) * v * 2.0f;
 						g.GetComponent<ImminentDeath>().time = 5.0f;
 						StartCoroutine("Shake", v);
 					}
